@@ -507,14 +507,14 @@ namespace PrivaTor
                         buf = CToolunit.HexStrToByte(strSource, false);
                         if (buf != null && buf.Length == 8)
                         {
-                            // Only the date bytes 6, 5 and 4 are printed, with a fixed century
-                            // prefix; the byte values are shown as decimal numbers.
-                            string strData = string.Format("20{0}-{1}-{2}", buf[6], buf[5], buf[4], buf[2], buf[1], buf[0]);
+                            // The packed-BCD bytes are printed in hex, which gives their decimal
+                            // digits, as date and time with a fixed century prefix.
+                            string strData = string.Format("20{0:X2}-{1:X2}-{2:X2} {3:X2}:{4:X2}:{5:X2}", buf[6], buf[5], buf[4], buf[2], buf[1], buf[0]);
                             string strWeek = string.Format("{0}", buf[3]);
                             // Byte 3 is the weekday index passed to getWeekName.
                             int iWeev = Convert.ToInt32(strWeek);
                             string str = Cconfig.getWeekName(iWeev);
-                            strDataList = strData + "-" + str;
+                            strDataList = strData + " " + str;
                         }
                         break;
                     case (int)DataFormat.String:

@@ -331,7 +331,7 @@ namespace PrivaTor
                     {
                         index_str++;
                         strData = new string(aData);
-                        gs_MeterParam.TitleName = strData;
+                        gs_MeterParam.TitleName = strData.TrimEnd('\0');
                         break;
                     }
                 }
@@ -435,7 +435,7 @@ namespace PrivaTor
                                 // Option name is the text before the first comma; the value runs
                                 // from there to ';' and must parse as a ushort.
                                 strData1 = new string(aData1);
-                                gs_MeterParam.OptionName[(int)gs_MeterParam.OptionNum] = strData1;
+                                gs_MeterParam.OptionName[(int)gs_MeterParam.OptionNum] = strData1.TrimEnd('\0');
                                 index_str1++;
                                 break;
                             }
@@ -928,8 +928,7 @@ namespace PrivaTor
 
                 for (byte i = 0; i < gs_MeterParam.OptionNum; i++)
                 {
-                    // Each option name still carries '\0' padding from parsing; only the literal
-                    // \n text is removed here.
+                    // The literal \n text is removed from each option name here.
                     devParam.SelList[i] = gs_MeterParam.OptionName[i].Replace("\\n", "");
                     devParam.SelValueList[i] = System.Convert.ToString(gs_MeterParam.OptionValue[i]);
                 }

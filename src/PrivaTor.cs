@@ -279,4 +279,38 @@ namespace PrivaTor
 
         SystemType
     }
+    /// <summary>
+    /// 数据格式: the Format values that Cconfig.getDevParam_ini gives
+    /// </summary>
+    public enum DataFormat
+    {
+        Float = 0,
+        Double = 1,
+        Int16 = 2,
+        Int32 = 3,
+        UInt32 = 4,
+        Int64 = 5,
+        Mac = 6,
+        UInt16 = 7,
+        Date_Year_Month_Day_Week = 8,
+        String = 9,
+        MeterStatus = 10,
+        HexString = 11,
+        UInt16Hex = 11,
+        HandPower = 12,
+        DlagOperate = 13,
+        CurAngleWithStaute = 14,
+        LedSet = 15,
+        Float_FaultData = 16,
+    }
+    /// <summary>
+    /// 数值编辑格式 (frmUpdValue)
+    /// </summary>
+    public enum EFormat
+    {
+        FM_4S1 = DataFormat.Float,
+        FM_U4 = DataFormat.UInt32,
+        FM_HEX = DataFormat.HexString,
+        FM_SDate = 17,
+    }
 }

@@ -164,8 +164,8 @@ namespace PrivaTor
                 {
                     ushort ucValue = 0;
                     // Format 0 rounds the float ("2.6" gives 3), and 11 reads hex after dropping
-                    // "H" ("1AH" gives 26). Other formats leave 0, so they select the option whose
-                    // value is 0. Out-of-range values throw and are caught below.
+                    // "H" and the spaces (" 00 1A" gives 26). Other formats leave 0, so they select
+                    // the option whose value is 0. Out-of-range values throw and are caught below.
                     switch (m_DevParam.Format)
                     {
                         case 0:
@@ -180,7 +180,7 @@ namespace PrivaTor
                             ucValue = Convert.ToUInt16(u);
                             break;
                         case 11:
-                            ucValue = Convert.ToUInt16(sOutValue.Replace("H", ""), 16);
+                            ucValue = Convert.ToUInt16(sOutValue.Replace("H", "").Replace(" ", ""), 16);
                             break;
                         case 1:
                             break;

@@ -272,7 +272,8 @@ namespace PrivaTor
         /// </summary>
         private byte[] getDataBuf()
         {
-            string val = edtValue.Value.ToString();
+            // FM_HEX text is read as hex, so the number typed is handed on in hex.
+            string val = currDevParam.Format == (int)EFormat.FM_HEX ? ((uint)edtValue.Value).ToString("X") : edtValue.Value.ToString();
 
             byte[] bAryParam = CModBusProtocol.getDataFormatBuf(currDevParam.Format, val);
             if (bAryParam == null)
@@ -412,6 +413,7 @@ namespace PrivaTor
             this.button1.Name = "button1";
             this.button1.Size = new Size(75, 23);
             this.button1.TabIndex = 13;
+            this.button1.Text = "Read";
             this.button1.UseVisualStyleBackColor = true;
             this.button1.Click += new EventHandler(this.button1_Click);
             // 
@@ -421,6 +423,7 @@ namespace PrivaTor
             this.btnSave.Name = "btnSave";
             this.btnSave.Size = new Size(75, 23);
             this.btnSave.TabIndex = 14;
+            this.btnSave.Text = "Set";
             this.btnSave.UseVisualStyleBackColor = true;
             this.btnSave.Click += new EventHandler(this.btnSave_Click);
             // 
