@@ -123,7 +123,7 @@ namespace PrivaTor
         /// </summary>
         private static byte[] ConvertDecimalToBCD(string strValue, int digits)
         {
-            string text = ulong.Parse(strValue.Trim('\0', ' ')).ToString().PadLeft(digits, '0');
+            string text = ulong.Parse(strValue).ToString().PadLeft(digits, '0');
             if (text.Length > digits)
                 throw new OverflowException(strValue);
             byte[] buf = new byte[digits / 2];

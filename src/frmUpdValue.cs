@@ -267,12 +267,12 @@ namespace PrivaTor
             ReadMeterParam();
         }
         /// <summary>
-        /// The value is encoded as decimal text according to the parameter's format. The result is
-        /// null when the encoder gives none.
+        /// The value is encoded as text according to the parameter's format: decimal, or hex for
+        /// FM_HEX, whose text the encoder reads as hex. The result is null when the encoder gives
+        /// none.
         /// </summary>
         private byte[] getDataBuf()
         {
-            // FM_HEX text is read as hex, so the number typed is handed on in hex.
             string val = currDevParam.Format == (int)EFormat.FM_HEX ? ((uint)edtValue.Value).ToString("X") : edtValue.Value.ToString();
 
             byte[] bAryParam = CModBusProtocol.getDataFormatBuf(currDevParam.Format, val);
