@@ -8,21 +8,9 @@ namespace PrivaTor.Tests
     /// </summary>
     public class MbusJobTests : MainWindowTest
     {
-        private readonly StandIn m_Meter;
-        private readonly string m_Done = Cconfig.getStrText_1(30002);
-
         public MbusJobTests()
         {
-            m_Meter = new StandIn("mbus");
-            OpenChannel(EChlType.Mbus, m_Meter.Device);
-            Assert.True(Main.isComOpened());
-            SetDevAddr(1);
-        }
-
-        public override void Dispose()
-        {
-            base.Dispose();
-            m_Meter.Dispose();
+            ConnectMeter("mbus");
         }
 
         [Theory]
@@ -39,7 +27,7 @@ namespace PrivaTor.Tests
             Click(editor, "btnSave");
             edtValue.Value = 1;
             Click(editor, "button1");
-            Assert.Equal(new[] { m_Done }, Messages);
+            Assert.Equal(new[] { Done }, Messages);
             Assert.Equal(value.ToString(), edtValue.Controls[1].Text);
         }
 
@@ -55,7 +43,7 @@ namespace PrivaTor.Tests
             Assert.Equal("1", edtValue.Controls[1].Text);
             SetDevAddr(5);
             Click(editor, "button1");
-            Assert.Equal(new[] { m_Done, Cconfig.getStrText_1(30005) }, Messages);
+            Assert.Equal(new[] { Done, Cconfig.getStrText_1(30005) }, Messages);
             Assert.Equal("5", edtValue.Controls[1].Text);
         }
 
@@ -70,7 +58,7 @@ namespace PrivaTor.Tests
             Click(editor, "btnConfirm");
             cmbSelValue.SelectedIndex = -1;
             Click(editor, "btnReading");
-            Assert.Equal(new[] { m_Done }, Messages);
+            Assert.Equal(new[] { Done }, Messages);
             Assert.Equal(choice, cmbSelValue.SelectedItem);
         }
 
@@ -80,7 +68,7 @@ namespace PrivaTor.Tests
             Form editor = Choose("MBus_Meter", "Baudrate");
             Find<ComboBox>(editor, "cmbSelValue").SelectedItem = "2400";
             Click(editor, "btnConfirm");
-            Assert.Equal(new[] { m_Done }, Messages);
+            Assert.Equal(new[] { Done }, Messages);
             // The frames show in the log: the SND_UD with code BB for 2400 baud, and the meter's E5.
             Assert.Contains("TX: 68 03 03 68 53 01 BB 0F 16", Log);
             Assert.EndsWith("RX: E5", Log.Trim());

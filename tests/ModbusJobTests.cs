@@ -10,24 +10,9 @@ namespace PrivaTor.Tests
     /// </summary>
     public abstract class ModbusJobTests : MainWindowTest
     {
-        private readonly StandIn m_Meter;
-        private readonly string m_Done = Cconfig.getStrText_1(30002);
-
         protected ModbusJobTests(string kind)
         {
-            m_Meter = new StandIn(kind);
-            if (kind == "tcp")
-                OpenChannel(EChlType.SocketTCP, "", m_Meter.TcpPort);
-            else
-                OpenChannel(EChlType.Com, m_Meter.Device);
-            Assert.True(Main.isComOpened());
-            SetDevAddr(1);
-        }
-
-        public override void Dispose()
-        {
-            base.Dispose();
-            m_Meter.Dispose();
+            ConnectMeter(kind);
         }
 
         [Fact]
@@ -39,7 +24,7 @@ namespace PrivaTor.Tests
             Click(editor, "btnSave");
             edtValue.Value = 7;
             Click(editor, "button1");
-            Assert.Equal(new[] { m_Done }, Messages);
+            Assert.Equal(new[] { Done }, Messages);
             Assert.Equal("26", edtValue.Controls[1].Text);
             // The frames show in the log: the write of 0x001A to register 0x0102, and the reply to the read.
             Assert.Contains("TX:", Log);
@@ -54,7 +39,7 @@ namespace PrivaTor.Tests
             Form editor = Choose("Modbus_Meter", "CT ratio");
             Find<NumericUpDown>(editor, "edtValue").Value = 25;
             Click(editor, "btnSave");
-            Assert.Equal(new[] { m_Done }, Messages);
+            Assert.Equal(new[] { Done }, Messages);
             int readPwd = Log.IndexOf("01 03 00 18 00 02");
             int checkPwd = Log.IndexOf("01 10 00 18 00 02 04");
             int write = Log.IndexOf("01 10 01 08 00 02 04 41 C8 00 00");
@@ -76,7 +61,7 @@ namespace PrivaTor.Tests
             Click(editor, "btnConfirm");
             cmbSelValue.SelectedIndex = -1;
             Click(editor, "btnReading");
-            Assert.Equal(new[] { m_Done }, Messages);
+            Assert.Equal(new[] { Done }, Messages);
             Assert.Equal("9600", cmbSelValue.SelectedItem);
         }
 
@@ -91,7 +76,7 @@ namespace PrivaTor.Tests
             Click(editor, "btnConfirm");
             dpkTime.Value = new DateTime(2001, 2, 3, 4, 5, 6);
             Click(editor, "btnReading");
-            Assert.Equal(new[] { m_Done }, Messages);
+            Assert.Equal(new[] { Done }, Messages);
             Assert.Equal(now.AddTicks(-(now.Ticks % TimeSpan.TicksPerSecond)), dpkTime.Value);
         }
     }

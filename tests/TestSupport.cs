@@ -21,7 +21,12 @@ namespace PrivaTor.Tests
     public abstract class MainWindowTest : IDisposable
     {
         protected static readonly List<string> Messages = new List<string>();
+        /// <summary>
+        /// What the editors say when a Set has worked.
+        /// </summary>
+        protected static readonly string Done = Cconfig.getStrText_1(30002);
         protected readonly frmMain Main;
+        private StandIn m_Meter;
 
         static MainWindowTest()
         {
@@ -35,12 +40,29 @@ namespace PrivaTor.Tests
             Main = frmMain.getClass();
             Main.Show();
             Messages.Clear();
+            Find<TextBox>(Main, "txtLog").Clear();
         }
 
-        public virtual void Dispose()
+        public void Dispose()
         {
             if (Main.isComOpened())
                 Click(Main, "btnOpen");
+            if (m_Meter != null)
+                m_Meter.Dispose();
+        }
+
+        /// <summary>
+        /// Starts a meter stand-in (see StandIn) and opens the channel to it, at device address 1.
+        /// </summary>
+        protected void ConnectMeter(string kind)
+        {
+            m_Meter = new StandIn(kind);
+            if (kind == "tcp")
+                OpenChannel(EChlType.SocketTCP, "", m_Meter.TcpPort);
+            else
+                OpenChannel(kind == "rtu" ? EChlType.Com : EChlType.Mbus, m_Meter.Device);
+            Assert.True(Main.isComOpened());
+            SetDevAddr(1);
         }
 
         protected static T Find<T>(Control root, string name) where T : Control
