@@ -21,7 +21,7 @@ namespace PrivaTor
 
         //-----WritePrivateProfileString-----
         [DllImport("kernel32")]
-        private static extern long WritePrivateProfileString(string section, string key, string val, string filePath);
+        private static extern int WritePrivateProfileString(string section, string key, string val, string filePath);
 
         [DllImport("kernel32")]//返回取得字串緩衝區的長度
         private static extern long GetPrivateProfileString(string section, string key, string def, StringBuilder retVal, int size, string filePath);
@@ -36,8 +36,7 @@ namespace PrivaTor
         /// </summary>
         public static string ReadIniData(string Section, string Key, string NoText, string iniFilePath)
         {
-            // A missing file returns String.Empty rather than NoText, so callers cannot tell a
-            // missing file from a key stored with an empty value.
+            // A missing file returns NoText, as a missing key does.
             if (System.IO.File.Exists(iniFilePath))
             {
                 StringBuilder temp = new StringBuilder(1024);
@@ -47,7 +46,7 @@ namespace PrivaTor
             }
             else
             {
-                return String.Empty;
+                return NoText;
             }
 
         }

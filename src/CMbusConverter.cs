@@ -179,10 +179,9 @@ namespace PrivaTor
                     case CMbusRegisterType.Address:
                     case CMbusRegisterType.CT2:
                         {
-                            // A failed parse leaves 0, so text that is not a number is sent as 0
-                            // rather than rejected. Values above 255 make Convert.ToByte throw,
-                            // which also gives null.
-                            int.TryParse(setItem, out int item);
+                            // Text that is not a whole number makes int.Parse throw, and values
+                            // above 255 make Convert.ToByte throw; both give null.
+                            int item = int.Parse(setItem);
                             byte hex = Convert.ToByte(item);
                             buff = new byte[] { hex };
                             break;

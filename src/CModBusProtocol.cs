@@ -56,7 +56,7 @@ namespace PrivaTor
                 {
                     TModBusTCPData modBusTCPData = new TModBusTCPData();
                     modBusTCPData.PacketID_H = Convert.ToByte(data.PacketID >> 8);
-                    modBusTCPData.PacketID_L = Convert.ToByte(data.PacketID);
+                    modBusTCPData.PacketID_L = Convert.ToByte(data.PacketID & 0xFF);
                     modBusTCPData.ProtocolID_H = Convert.ToByte(Cconfig.C_PROTOCOL_ID_MODBUS >> 8);
                     modBusTCPData.ProtocolID_L = Convert.ToByte(Cconfig.C_PROTOCOL_ID_MODBUS);
                     // The TCP length field counts unit id, function, two address bytes and two
@@ -137,7 +137,7 @@ namespace PrivaTor
                 {
                     TModBusTCPData modBusTCPData = new TModBusTCPData();
                     modBusTCPData.PacketID_H = Convert.ToByte(data.PacketID >> 8);
-                    modBusTCPData.PacketID_L = Convert.ToByte(data.PacketID);
+                    modBusTCPData.PacketID_L = Convert.ToByte(data.PacketID & 0xFF);
                     modBusTCPData.ProtocolID_H = Convert.ToByte(Cconfig.C_PROTOCOL_ID_MODBUS >> 8);
                     modBusTCPData.ProtocolID_L = Convert.ToByte(Cconfig.C_PROTOCOL_ID_MODBUS);
                     modBusTCPData.ModBusDataLen_H = 0;
@@ -225,13 +225,13 @@ namespace PrivaTor
                 {
                     TModBusTCPDataEX modBusTCPData = new TModBusTCPDataEX();
                     modBusTCPData.PacketID_H = Convert.ToByte(data.PacketID >> 8);
-                    modBusTCPData.PacketID_L = Convert.ToByte(data.PacketID);
+                    modBusTCPData.PacketID_L = Convert.ToByte(data.PacketID & 0xFF);
                     modBusTCPData.ProtocolID_H = Convert.ToByte(Cconfig.C_PROTOCOL_ID_MODBUS >> 8);
                     modBusTCPData.ProtocolID_L = Convert.ToByte(Cconfig.C_PROTOCOL_ID_MODBUS);
                     modBusTCPData.ModBusDataLen_H = 0;
-                    // The TCP length covers the 6 bytes before the payload plus the payload
-                    // itself.
-                    modBusTCPData.ModBusDataLen_L = Convert.ToByte(6 + DataBuf.Length);
+                    // The TCP length covers the unit id, function and two address bytes before
+                    // the payload plus the payload itself.
+                    modBusTCPData.ModBusDataLen_L = Convert.ToByte(4 + DataBuf.Length);
                     modBusTCPData.modBusData = modBusData;
                     int modBusTCPDataLen = Marshal.SizeOf(modBusTCPData);
                     int length = modBusTCPDataLen + DataBuf.Length;
@@ -363,10 +363,9 @@ namespace PrivaTor
                 }
                 else if (data.ModBusType == Cconfig.C_MOBUS_TYPE_TCP)
                 {
-                    // The TCP length field must equal the bytes after the prefix; the whole buffer
-                    // is used here, not len.
+                    // The TCP length field must equal the received bytes after the prefix.
                     ushort revTcpDataLen = (ushort)((buf[4] << 8) | buf[5]);
-                    if (revTcpDataLen != buf.Length - Cconfig.C_MODBUS_TCP_HEAD_LEN)
+                    if (revTcpDataLen != len - Cconfig.C_MODBUS_TCP_HEAD_LEN)
                         return false;
                 }
                 return true;
@@ -467,7 +466,7 @@ namespace PrivaTor
                         }
                         break;
                     case (int)DataFormat.Int32:
-                        buf = CToolunit.HexStrToByte(strSource, false);
+                        buf = CToolunit.HexStrToByte(strSource, true);
                         if (buf != null)
                         {
                             strDataList = BitConverter.ToInt32(buf, 0).ToString();
@@ -481,7 +480,7 @@ namespace PrivaTor
                         }
                         break;
                     case (int)DataFormat.Int64:
-                        buf = CToolunit.HexStrToByte(strSource, false);
+                        buf = CToolunit.HexStrToByte(strSource, true);
                         if (buf != null)
                         {
                             strDataList = BitConverter.ToInt64(buf, 0).ToString();
@@ -658,8 +657,8 @@ namespace PrivaTor
 
                         break;
                     case (int)DataFormat.Int16:
-                        // The Int16 format is parsed as unsigned, so negative input throws.
-                        ushort uVal = Convert.ToUInt16(strSource);
+                        // The Int16 format is parsed as signed, as it is shown.
+                        short uVal = Convert.ToInt16(strSource);
                         byte[] uBuf = BitConverter.GetBytes(uVal);
                         buf = uBuf;
                         revers = true;
@@ -813,8 +812,8 @@ namespace PrivaTor
                 string strHex = "";
                 for (byte j = 0; j < len; j++)
                 {
-                    // The bound check ignores startIndex and always reserves two trailing bytes.
-                    if ((offset + j) >= buf.Length - 2)
+                    // The bound check counts the TCP prefix, and reserves the two CRC bytes of RTU.
+                    if ((startIndex + offset + j) >= buf.Length - (startIndex > 0 ? 0 : Cconfig.C_MODBUS_CRC16_LEN))
                         return null;
                     strHex = strHex + " " + CToolunit.ByteToHEXStr(buf[startIndex + (offset + j)]);
                 }

@@ -453,13 +453,14 @@ namespace PrivaTor
                             {
                                 strData1 = new string(aData1);
                                 gs_MeterParam.OptionValue[(int)gs_MeterParam.OptionNum] = System.Convert.ToUInt16(strData1);
-                                // The count only grows when a ';' is found; an entry without one
-                                // is not counted, and the same key is then read again, so the loop
-                                // never ends.
+                                // The count only grows when a ';' is found.
                                 gs_MeterParam.OptionNum++;
                                 break;
                             }
                         }
+                        // An entry without its ';' ends the options, so its key is not read again.
+                        if (j1 >= result.Length)
+                            break;
 
                     }
                     else

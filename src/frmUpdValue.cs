@@ -121,7 +121,7 @@ namespace PrivaTor
                         CToolunit.showMessHintError(Cconfig.getStrText_1(30005));
                         return;
                     }
-                    edtValue.Controls[1].Text = mystr;
+                    edtValue.Controls[1].Text = sval;
                 }
                 else
                 {

@@ -1,6 +1,10 @@
+using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -36,6 +40,33 @@ namespace PrivaTor.Tests
             Assert.False(Find<Button>(editor, "btnReading").Enabled);
             Assert.True(Find<Button>(editor, "btnConfirm").Enabled);
             Assert.Equal(new[] { "300", "600", "1200", "2400", "4800", "9600" }, Find<ComboBox>(editor, "cmbSelValue").Items.Cast<string>());
+        }
+
+        [Fact]
+        public void ConfigReadsEndOnAMissingFileOrAnOptionWithoutItsEnd()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "privator-config-" + Process.GetCurrentProcess().Id);
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "DH_MeterConfig.ini"),
+                "[M]\nParam1=Mode,1,0,0,1,3,0x0100,2,Mode,,0,1,Mode;\nMode1=on,1;\nMode2=off,0\n");
+            try
+            {
+                Assert.Equal("error", CIniFileRW.ReadIniData("M", "Param1", "error", Path.Combine(dir, "none.ini")));
+                Environment.CurrentDirectory = dir;
+                Cconfig.GetMeterSetParaName("M");
+                Thread read = new Thread(() => Cconfig.GetMeterSetPara("M", 0)) { IsBackground = true };
+                read.Start();
+                Assert.True(read.Join(5000));
+                Assert.Equal(1, Cconfig.gs_MeterParam.OptionNum);
+                Assert.Equal("on", Cconfig.gs_MeterParam.OptionName[0]);
+            }
+            finally
+            {
+                Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+                Directory.Delete(dir, true);
+                // The main window's parameter list goes on with the names of its own model.
+                Cconfig.GetMeterSetParaName(Main.SelectedModel);
+            }
         }
 
         [Fact]

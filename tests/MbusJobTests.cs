@@ -36,6 +36,10 @@ namespace PrivaTor.Tests
         {
             Form editor = Choose("MBus_Meter", "Address");
             NumericUpDown edtValue = Find<NumericUpDown>(editor, "edtValue");
+            // A value that is not a whole number is refused, not sent as address 0.
+            edtValue.Value = 1.5m;
+            Click(editor, "btnSave");
+            Assert.DoesNotContain("TX:", Log);
             edtValue.Value = 5;
             Click(editor, "btnSave");
             edtValue.Value = 1;
@@ -43,7 +47,7 @@ namespace PrivaTor.Tests
             Assert.Equal("1", edtValue.Controls[1].Text);
             SetDevAddr(5);
             Click(editor, "button1");
-            Assert.Equal(new[] { Done, Cconfig.getStrText_1(30005) }, Messages);
+            Assert.Equal(new[] { Cconfig.getStrText_1(30003), Done, Cconfig.getStrText_1(30005) }, Messages);
             Assert.Equal("5", edtValue.Controls[1].Text);
         }
 
