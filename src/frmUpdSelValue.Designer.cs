@@ -19,8 +19,8 @@ namespace PrivaTor
             this.lbName = new System.Windows.Forms.Label();
             this.btnConfirm = new System.Windows.Forms.Button();
             this.btnReading = new System.Windows.Forms.Button();
-            this.label1 = new System.Windows.Forms.Label();
-            this.label2 = new System.Windows.Forms.Label();
+            this.lbUnit = new System.Windows.Forms.Label();
+            this.lbNote = new System.Windows.Forms.Label();
             this.SuspendLayout();
             // 
             // cmbSelValue
@@ -69,26 +69,26 @@ namespace PrivaTor
             this.btnReading.UseVisualStyleBackColor = true;
             this.btnReading.Click += new System.EventHandler(this.btnReading_Click);
             // 
-            // label1
+            // lbUnit
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new System.Drawing.Point(281, 15);
-            this.label1.Margin = new System.Windows.Forms.Padding(2, 0, 2, 0);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(41, 12);
-            this.label1.TabIndex = 17;
-            this.label1.Text = "Unit";
+            this.lbUnit.AutoSize = true;
+            this.lbUnit.Location = new System.Drawing.Point(281, 15);
+            this.lbUnit.Margin = new System.Windows.Forms.Padding(2, 0, 2, 0);
+            this.lbUnit.Name = "lbUnit";
+            this.lbUnit.Size = new System.Drawing.Size(41, 12);
+            this.lbUnit.TabIndex = 17;
+            this.lbUnit.Text = "Unit";
             // 
-            // label2
+            // lbNote
             // 
-            this.label2.AutoSize = true;
-            this.label2.ForeColor = System.Drawing.Color.Red;
-            this.label2.Location = new System.Drawing.Point(222, 53);
-            this.label2.Margin = new System.Windows.Forms.Padding(2, 0, 2, 0);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(41, 12);
-            this.label2.TabIndex = 18;
-            this.label2.Text = "Note";
+            this.lbNote.AutoSize = true;
+            this.lbNote.ForeColor = System.Drawing.Color.Red;
+            this.lbNote.Location = new System.Drawing.Point(222, 53);
+            this.lbNote.Margin = new System.Windows.Forms.Padding(2, 0, 2, 0);
+            this.lbNote.Name = "lbNote";
+            this.lbNote.Size = new System.Drawing.Size(41, 12);
+            this.lbNote.TabIndex = 18;
+            this.lbNote.Text = "Note";
             // 
             // frmUpdSelValue
             // 
@@ -96,8 +96,8 @@ namespace PrivaTor
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.BackColor = System.Drawing.Color.White;
             this.ClientSize = new System.Drawing.Size(484, 261);
-            this.Controls.Add(this.label2);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.lbNote);
+            this.Controls.Add(this.lbUnit);
             this.Controls.Add(this.btnConfirm);
             this.Controls.Add(this.btnReading);
             this.Controls.Add(this.cmbSelValue);
@@ -113,7 +113,7 @@ namespace PrivaTor
         private System.Windows.Forms.Label lbName;
         private System.Windows.Forms.Button btnConfirm;
         private System.Windows.Forms.Button btnReading;
-        private System.Windows.Forms.Label label1;
-        private System.Windows.Forms.Label label2;
+        private System.Windows.Forms.Label lbUnit;
+        private System.Windows.Forms.Label lbNote;
     }
 }

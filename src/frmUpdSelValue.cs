@@ -35,7 +35,7 @@ namespace PrivaTor
         public void InitForm(TDevParam DevParam)
         {
             lbName.Text = DevParam.Name.Replace(":", "");
-            label1.Text = DevParam.sUnits;
+            lbUnit.Text = DevParam.sUnits;
            Point p = cmbSelValue.Location;
             // Places the list after the name at about 8 pixels per character; a 10-character name
             // puts it 80 pixels right of the label's X.
@@ -58,10 +58,10 @@ namespace PrivaTor
             cmbSelValue.SelectedIndex = -1;
             cmbSelValue.Width = len * 8;
             cmbSelValue.Width += 32;
-            p = label1.Location;
+            p = lbUnit.Location;
            p.X = cmbSelValue.Location.X + cmbSelValue.Width + 15;
-            label1.Location = p;
-            label2.Text = Cconfig.gs_MeterParam.NoteName;
+            lbUnit.Location = p;
+            lbNote.Text = Cconfig.gs_MeterParam.NoteName;
             // Read-only enables only Read, write-only enables only Set and the list, and both or
             // neither flag enables everything.
             if (DevParam.ReadOnly && !DevParam.WriteOnly)

@@ -12,10 +12,10 @@ namespace PrivaTor
         private System.ComponentModel.IContainer components = null;
         private Label lbName;
         private NumericUpDown edtValue;
-        private Button button1;
+        private Button btnReading;
         private Button btnSave;
         private Label lbUnit;
-        private Label label1;
+        private Label lbNote;
 
         /// <summary>
         /// One shared instance is reused. InitForm must run before either button is used, because
@@ -59,24 +59,24 @@ namespace PrivaTor
             // a padded year that Value alone would not show.
             edtValue.Controls[1].Text = "";
             currDevParam = DevParam;
-            label1.Text = Cconfig.gs_MeterParam.NoteName;
+            lbNote.Text = Cconfig.gs_MeterParam.NoteName;
             // Read-only without write-only allows reading only, and write-only without read-only
             // allows writing only. Any other flag pair allows both.
             if (DevParam.ReadOnly && !DevParam.WriteOnly)
             {
-                button1.Enabled = true;
+                btnReading.Enabled = true;
                 btnSave.Enabled = false;
                 edtValue.Enabled = false;
             }
             else if (!DevParam.ReadOnly && DevParam.WriteOnly)
             {
-                button1.Enabled = false;
+                btnReading.Enabled = false;
                 btnSave.Enabled = true;
                 edtValue.Enabled = true;
             }
             else
             {//读写相同
-                button1.Enabled = true;
+                btnReading.Enabled = true;
                 btnSave.Enabled = true;
                 edtValue.Enabled = true;
             }
@@ -262,7 +262,7 @@ namespace PrivaTor
         }
 
         #region "模态"
-        private void button1_Click(object sender, EventArgs e)
+        private void btnReading_Click(object sender, EventArgs e)
         {
             ReadMeterParam();
         }
@@ -382,10 +382,10 @@ namespace PrivaTor
         {
             this.lbName = new Label();
             this.edtValue = new NumericUpDown();
-            this.button1 = new Button();
+            this.btnReading = new Button();
             this.btnSave = new Button();
             this.lbUnit = new Label();
-            this.label1 = new Label();
+            this.lbNote = new Label();
             ((System.ComponentModel.ISupportInitialize)(this.edtValue)).BeginInit();
             this.SuspendLayout();
             // 
@@ -407,15 +407,15 @@ namespace PrivaTor
             this.edtValue.TabIndex = 12;
             this.edtValue.Value = 1M;
             // 
-            // button1
+            // btnReading
             // 
-            this.button1.Location = new Point(37, 56);
-            this.button1.Name = "button1";
-            this.button1.Size = new Size(75, 23);
-            this.button1.TabIndex = 13;
-            this.button1.Text = "Read";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new EventHandler(this.button1_Click);
+            this.btnReading.Location = new Point(37, 56);
+            this.btnReading.Name = "btnReading";
+            this.btnReading.Size = new Size(75, 23);
+            this.btnReading.TabIndex = 13;
+            this.btnReading.Text = "Read";
+            this.btnReading.UseVisualStyleBackColor = true;
+            this.btnReading.Click += new EventHandler(this.btnReading_Click);
             // 
             // btnSave
             // 
@@ -435,15 +435,15 @@ namespace PrivaTor
             this.lbUnit.Size = new Size(41, 12);
             this.lbUnit.TabIndex = 15;
             // 
-            // label1
+            // lbNote
             // 
-            this.label1.AutoSize = true;
-            this.label1.ForeColor = Color.Red;
-            this.label1.Location = new Point(221, 62);
-            this.label1.Margin = new Padding(2, 0, 2, 0);
-            this.label1.Name = "label1";
-            this.label1.Size = new Size(83, 12);
-            this.label1.TabIndex = 16;
+            this.lbNote.AutoSize = true;
+            this.lbNote.ForeColor = Color.Red;
+            this.lbNote.Location = new Point(221, 62);
+            this.lbNote.Margin = new Padding(2, 0, 2, 0);
+            this.lbNote.Name = "lbNote";
+            this.lbNote.Size = new Size(83, 12);
+            this.lbNote.TabIndex = 16;
             // 
             // frmUpdValue
             // 
@@ -451,10 +451,10 @@ namespace PrivaTor
             this.AutoScaleMode = AutoScaleMode.Font;
             this.BackColor = Color.White;
             this.ClientSize = new Size(418, 318);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.lbNote);
             this.Controls.Add(this.lbUnit);
             this.Controls.Add(this.btnSave);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.btnReading);
             this.Controls.Add(this.edtValue);
             this.Controls.Add(this.lbName);
             this.FormBorderStyle = FormBorderStyle.None;

@@ -21,11 +21,11 @@ namespace PrivaTor.Tests
             Assert.Equal(6, Find<ListBox>(Main, "lstParam").Items.Count);
             Assert.IsType<frmUpdValue>(editor);
             Assert.Equal("PT ratio", Find<Label>(editor, "lbName").Text);
-            Assert.Equal("Voltage transformer ratio", Find<Label>(editor, "label1").Text.TrimEnd('\0'));
+            Assert.Equal("Voltage transformer ratio", Find<Label>(editor, "lbNote").Text.TrimEnd('\0'));
 
             editor = Choose("Modbus_Meter", "Baud rate");
             Assert.IsType<frmUpdSelValue>(editor);
-            Assert.Equal("bps", Find<Label>(editor, "label1").Text.TrimEnd('\0'));
+            Assert.Equal("bps", Find<Label>(editor, "lbUnit").Text.TrimEnd('\0'));
             Assert.Equal(new[] { "2400", "4800", "9600", "19200" }, Find<ComboBox>(editor, "cmbSelValue").Items.Cast<string>());
 
             editor = Choose("Modbus_Meter", "Meter time");
@@ -34,7 +34,7 @@ namespace PrivaTor.Tests
 
             // Read-only and write-only parameters get only Read or only Set.
             editor = Choose("Modbus_Meter", "Firmware version");
-            Assert.True(Find<Button>(editor, "button1").Enabled);
+            Assert.True(Find<Button>(editor, "btnReading").Enabled);
             Assert.False(Find<Button>(editor, "btnSave").Enabled);
             editor = Choose("MBus_Meter", "Baudrate");
             Assert.False(Find<Button>(editor, "btnReading").Enabled);

@@ -26,7 +26,7 @@ namespace PrivaTor.Tests
             edtValue.Value = value;
             Click(editor, "btnSave");
             edtValue.Value = 1;
-            Click(editor, "button1");
+            Click(editor, "btnReading");
             Assert.Equal(new[] { Done }, Messages);
             Assert.Equal(value.ToString(), edtValue.Controls[1].Text);
         }
@@ -43,10 +43,10 @@ namespace PrivaTor.Tests
             edtValue.Value = 5;
             Click(editor, "btnSave");
             edtValue.Value = 1;
-            Click(editor, "button1");
+            Click(editor, "btnReading");
             Assert.Equal("1", edtValue.Controls[1].Text);
             SetDevAddr(5);
-            Click(editor, "button1");
+            Click(editor, "btnReading");
             Assert.Equal(new[] { Cconfig.getStrText_1(30003), Done, Cconfig.getStrText_1(30005) }, Messages);
             Assert.Equal("5", edtValue.Controls[1].Text);
         }

@@ -23,7 +23,7 @@ namespace PrivaTor.Tests
             edtValue.Value = 26;
             Click(editor, "btnSave");
             edtValue.Value = 7;
-            Click(editor, "button1");
+            Click(editor, "btnReading");
             Assert.Equal(new[] { Done }, Messages);
             Assert.Equal("26", edtValue.Controls[1].Text);
             // The frames show in the log: the write of 0x001A to register 0x0102, and the reply to the read.
