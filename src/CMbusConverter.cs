@@ -359,12 +359,12 @@ namespace PrivaTor
             {
                 string error = "";
                 // The raw reply is cleaned first, and only the cleaned bytes are indexed below.
-                var ccs = Protocol_Tool.MBus.Analysis.ReadDataCleaning(Rev, ref error);
-                if (error.Length > 0 || ccs.Length == 0)
+                var cleanData = Protocol_Tool.MBus.Analysis.ReadDataCleaning(Rev, ref error);
+                if (error.Length > 0 || cleanData.Length == 0)
                 {
                     return false;
                 }
-                ReDic = Protocol_Tool.MBus.Analysis.AnalysisDataDetail(ccs, "", ref error);
+                ReDic = Protocol_Tool.MBus.Analysis.AnalysisDataDetail(cleanData, "", ref error);
 
                 if (error.Length > 0 || ReDic.Count == 0)
                 {
@@ -374,10 +374,10 @@ namespace PrivaTor
                 // Byte 1 of the cleaned data is stored as OPStatus, and bytes 3 to 6 are decoded
                 // as 4-byte BCD into Rev_Mvolt. Cleaned data shorter than 7 bytes throws, and the
                 // method returns false.
-                int.TryParse(ccs[1].ToString(), out int status);
+                int.TryParse(cleanData[1].ToString(), out int status);
                 string Rev_Mvolt = CToolunit.Convert4ByteBCDToDecimal(new byte[]
                 {
-                    ccs[3],ccs[4],ccs[5],ccs[6]
+                    cleanData[3],cleanData[4],cleanData[5],cleanData[6]
                 });
 
                 // Add throws if the parsed dictionary already holds these keys, which makes the

@@ -210,13 +210,13 @@ namespace PrivaTor
 
         public byte[] sendCommandToTCP(byte addr, byte[] buf, ref byte revLen)
         {
-            CSocket SerialPort = null;
-            SerialPort = (CSocket)this.m_CommChanel.ChlObj;
-            if (SerialPort == null || buf == null)
+            CSocket socket = null;
+            socket = (CSocket)this.m_CommChanel.ChlObj;
+            if (socket == null || buf == null)
             {
                 return null;
             }
-            if (SerialPort == null)
+            if (socket == null)
             {
                 return null;
             }
@@ -229,7 +229,7 @@ namespace PrivaTor
 
             frmMain.getClass().AppendModbusCommandLog(0, buf);
 
-            int len = SerialPort.SendCommand(buf, ref rev_buf, 1000);
+            int len = socket.SendCommand(buf, ref rev_buf, 1000);
 
 
             byte[] rev_temp = new byte[len];
@@ -253,13 +253,13 @@ namespace PrivaTor
 
         public void sendCommandToTCP_NoAck(byte addr, byte[] buf, ref byte revLen)
         {
-            CSocket SerialPort = null;
-            SerialPort = (CSocket)this.m_CommChanel.ChlObj;
-            if (SerialPort == null || buf == null)
+            CSocket socket = null;
+            socket = (CSocket)this.m_CommChanel.ChlObj;
+            if (socket == null || buf == null)
             {
                 return;
             }
-            if (SerialPort == null)
+            if (socket == null)
             {
                 return;
             }
@@ -268,7 +268,7 @@ namespace PrivaTor
 
 
 
-            int len = SerialPort.SendCommand_NoAck(buf, 1000);
+            int len = socket.SendCommand_NoAck(buf, 1000);
         }
 
         /// <summary>
@@ -367,8 +367,8 @@ namespace PrivaTor
                 revStatus = 7;
                 return null;
             }
-            CSocket SerialPort = (CSocket)this.m_CommChanel.ChlObj;
-            if (SerialPort == null)
+            CSocket socket = (CSocket)this.m_CommChanel.ChlObj;
+            if (socket == null)
             {
                 revStatus = 4;
                 return null;
@@ -401,7 +401,7 @@ namespace PrivaTor
             frmMain.getClass().AppendModbusCommandLog(0, buf);
 
 
-            int revLen = SerialPort.SendCommand(buf, ref rev_buf, 3000);
+            int revLen = socket.SendCommand(buf, ref rev_buf, 3000);
 
             if (revLen <= 0)
             {
@@ -483,16 +483,16 @@ namespace PrivaTor
                 }
                 else
                 {
-                    List<byte> rev_data_type = new List<byte>();
+                    List<byte> dataBytesList = new List<byte>();
                     // The reply is decoded as one value spanning all requested registers, two
                     // bytes each, in the given display format.
-                    rev_data_type.Add(Convert.ToByte(data.RegisterCount * 2));
+                    dataBytesList.Add(Convert.ToByte(data.RegisterCount * 2));
 
                     List<byte> dataFormat = new List<byte>();
                     dataFormat.Add(Convert.ToByte(Format));
-                    List<string> hex_ERR_flag = new List<string>();
+                    List<string> hexDataList = new List<string>();
 
-                    List<string> temp_data = CModBusProtocol.getDataList(revBuf, data, rev_data_type, dataFormat, ref hex_ERR_flag);
+                    List<string> temp_data = CModBusProtocol.getDataList(revBuf, data, dataBytesList, dataFormat, ref hexDataList);
 
 
 
@@ -569,23 +569,21 @@ namespace PrivaTor
             {
 
                 byte[] revBuf = null;
-                byte[] sendbuf = null;
                 data.commandType = ModBusCommandType.Read;
 
-                sendbuf = ReadMbusMeterParam_read(data, devAddr, ref revStatus);
+                revBuf = ReadMbusMeterParam_read(data, devAddr, ref revStatus);
 
-                if (revStatus == 1 && sendbuf != null)
+                if (revStatus == 1 && revBuf != null)
                 {
                     // A reply that fails decoding or its checksum turns a successful exchange into
                     // status 2.
-                    bool chkSum = CMbusConverter.AnalysisRevByte(Name, sendbuf, ref sValue);
+                    bool chkSum = CMbusConverter.AnalysisRevByte(Name, revBuf, ref sValue);
                     if (chkSum == false)
                     {
                         revStatus = 2;
                     }
                 }
 
-                sendbuf = null;
                 revBuf = null;
             }
             GC.Collect();
@@ -776,16 +774,16 @@ namespace PrivaTor
                 newTempArray[tempBuf.Length + 1] = ent;
 
 
-                byte revLen = 0;
+                byte revStatus = 0;
 
                 if (newTempArray == null)
                 {
                     sRevStatus = 7;
                     return false;
                 }
-                // revLen receives the status code here, not a length; only a null reply is treated
-                // as failure, so sRevStatus becomes 3 even when the cause was a failed check.
-                byte[] buf = sendCommandToSerialMbus(newTempArray, DevAddr, data, ref revLen);
+                // Only a null reply is treated as failure, so sRevStatus becomes 3 even when the
+                // cause was a failed check.
+                byte[] buf = sendCommandToSerialMbus(newTempArray, DevAddr, data, ref revStatus);
 
                 if (buf == null)
                 {

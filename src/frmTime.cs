@@ -44,8 +44,8 @@ namespace PrivaTor
                 if (!frmMain.getClass().isComOpened()) return;
                 string sOutValue = "";
                 byte btAdd = frmMain.getClass().getDevAddr();
-                bool flag = CMeterDataDeal.getClass().ReadMeterParam(btAdd, m_DevParam, ref sOutValue);
-                if (flag)
+                bool isReaded = CMeterDataDeal.getClass().ReadMeterParam(btAdd, m_DevParam, ref sOutValue);
+                if (isReaded)
                 {
                     // The returned text must parse as a date; if it does not, the exception is
                     // caught below and its message shown.
@@ -88,8 +88,8 @@ namespace PrivaTor
                 byte[] DataBuf = getDataBuf();
                 if (DataBuf == null) return false;
 
-                bool flag = CMeterDataDeal.getClass().SetMeterParam(btAdd, m_DevParam, DataBuf);
-                if (flag)
+                bool isOk = CMeterDataDeal.getClass().SetMeterParam(btAdd, m_DevParam, DataBuf);
+                if (isOk)
                 {
  
                     return true;

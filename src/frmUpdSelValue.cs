@@ -118,28 +118,28 @@ namespace PrivaTor
                 if (!frmMain.getClass().isComOpened()) return;
                 string sOutValue = "";
                 byte btAdd = frmMain.getClass().getDevAddr();
-                bool flag;
+                bool isReaded;
                 // For this name and model, a fixed command with a Modbus CRC is sent first; its
                 // reply is not checked and the read continues.
                 if (m_DevParam.Name.ToString().Trim().IndexOf("013?") > -1 && frmMain.getClass().SelectedModel == "慈溪")
                 {
                     byte[] buf = null;
-                    byte[] TxBuf_1 = new byte[] { btAdd, 0xaa, 0xdd, 0x20, 0xb1, 0x25, 0xa6 , 0x55, 0x55 };
-                    byte ItemNum = 0;
-                    TxBuf_1 = Crc16.getCrc16_modbus_Buf(TxBuf_1, (uint)TxBuf_1.Length);
-                    buf = CMeterDataDeal.getClass().SendCommand(btAdd, TxBuf_1, ref ItemNum);
+                    byte[] TxBuf = new byte[] { btAdd, 0xaa, 0xdd, 0x20, 0xb1, 0x25, 0xa6 , 0x55, 0x55 };
+                    byte revLen = 0;
+                    TxBuf = Crc16.getCrc16_modbus_Buf(TxBuf, (uint)TxBuf.Length);
+                    buf = CMeterDataDeal.getClass().SendCommand(btAdd, TxBuf, ref revLen);
                 }
                 if (m_MeterDataDeal.m_CommChanel.ChlType == EChlType.Mbus)
                 {
-                     flag = m_MeterDataDeal.ReadMbusMeterParam(btAdd, m_DevParam, ref sOutValue);
-                    if(!flag)
+                     isReaded = m_MeterDataDeal.ReadMbusMeterParam(btAdd, m_DevParam, ref sOutValue);
+                    if(!isReaded)
                     {
                         CToolunit.showMessHintError(Cconfig.getStrText_1(30005));
                       return;
                     }
                     string sOut = "";
-                    bool flag2 = CMbusConverter.ValueIntoString(m_DevParam.Name, sOutValue,ref  sOut);
-                    if (!flag2)
+                    bool bconved = CMbusConverter.ValueIntoString(m_DevParam.Name, sOutValue,ref  sOut);
+                    if (!bconved)
                     {
                         CToolunit.showMessHintError(Cconfig.getStrText_1(30005));
                      return;
@@ -159,8 +159,8 @@ namespace PrivaTor
                     }                        
                   return;
                 }
-                flag = m_MeterDataDeal.ReadMeterParam(btAdd, m_DevParam, ref sOutValue);
-                if (flag)
+                isReaded = m_MeterDataDeal.ReadMeterParam(btAdd, m_DevParam, ref sOutValue);
+                if (isReaded)
                 {
                     ushort ucValue = 0;
                     // Format 0 rounds the float ("2.6" gives 3), and 11 reads hex after dropping
@@ -289,14 +289,14 @@ namespace PrivaTor
             {
                 byte btAdd = frmMain.getClass().getDevAddr();
                 byte[] DataBuf;
-              bool flag;
+              bool isOk;
                 if (m_DevParam.Name.ToString().Trim().IndexOf("013?") > -1 && frmMain.getClass().SelectedModel == "慈溪")
                 {
                     byte[] buf = null;
-                    byte[] TxBuf_1 = new byte[] { btAdd, 0xaa, 0xdd, 0x20, 0xb1, 0x25, 0xa6, 0x55, 0x55 };
-                    byte ItemNum = 0;
-                    TxBuf_1 = Crc16.getCrc16_modbus_Buf(TxBuf_1, (uint)TxBuf_1.Length);
-                    buf = CMeterDataDeal.getClass().SendCommand(btAdd, TxBuf_1, ref ItemNum);
+                    byte[] TxBuf = new byte[] { btAdd, 0xaa, 0xdd, 0x20, 0xb1, 0x25, 0xa6, 0x55, 0x55 };
+                    byte revLen = 0;
+                    TxBuf = Crc16.getCrc16_modbus_Buf(TxBuf, (uint)TxBuf.Length);
+                    buf = CMeterDataDeal.getClass().SendCommand(btAdd, TxBuf, ref revLen);
                 }
                  // This runs on M-Bus as well, so a null result stops the write there even though
                  // the buffer is replaced below.
@@ -314,16 +314,16 @@ namespace PrivaTor
                     DataBuf = bufValue;
                     byte[] buff = CMbusConverter.SetNameConverToSendByte(m_DevParam.Name, btAdd, DataBuf);
                     
-                    flag=m_MeterDataDeal.SetMbusMeterParam_ini(btAdd, m_DevParam, buff);
-                    if (flag)
+                    isOk=m_MeterDataDeal.SetMbusMeterParam_ini(btAdd, m_DevParam, buff);
+                    if (isOk)
                     {
   
                         return true;
                     }
                     return false;
                 }
-                flag = m_MeterDataDeal.SetMeterParam_ini(btAdd, m_DevParam, DataBuf);
-                if (flag)
+                isOk = m_MeterDataDeal.SetMeterParam_ini(btAdd, m_DevParam, DataBuf);
+                if (isOk)
                 {
  
                     return true;
