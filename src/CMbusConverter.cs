@@ -109,17 +109,17 @@ namespace PrivaTor
         /// </summary>
         private static readonly Dictionary<string, byte> ParityAndStopbitToCode = new Dictionary<string, byte>
         {
-            {"none" ,(byte)0},
-            {"even" ,(byte)1},
-            {"odd" ,(byte)2},
-            {"no" ,(byte)3}
+            {"none" ,0},
+            {"even" ,1},
+            {"odd" ,2},
+            {"no" ,3}
         };
         private static readonly Dictionary<byte, string> CodeToParityAndStopbit = new Dictionary<byte, string>
         {
-            {(byte)0,"none" },
-            {(byte)1,"even" },
-            {(byte)2,"odd" },
-            {(byte)3,"no" }
+            {0,"none" },
+            {1,"even" },
+            {2,"odd" },
+            {3,"no" }
         };
         public static byte? ParityAndStopbitToHex(string parityAndstopBits)
         {
@@ -134,25 +134,25 @@ namespace PrivaTor
         }
         private static readonly Dictionary<string, byte> SystemTypeToCode = new Dictionary<string, byte>
         {
-            {"ac" ,(byte)0x01},
-            {"pumppressure" ,(byte)0x02},
-            {"coldwater" ,(byte)0x03},
-            {"dc" ,(byte)0x04},
-            {"mbus" ,(byte)0x05},
-            {"twomodel" ,(byte)0x06},
-            {"ttl" ,(byte)0x07},
-            {"hotwater" ,(byte)0x08}
+            {"ac" ,0x01},
+            {"pumppressure" ,0x02},
+            {"coldwater" ,0x03},
+            {"dc" ,0x04},
+            {"mbus" ,0x05},
+            {"twomodel" ,0x06},
+            {"ttl" ,0x07},
+            {"hotwater" ,0x08}
         };
         private static readonly Dictionary<byte, string> CodeToSystemType = new Dictionary<byte, string>
         {
-            {(byte)0x01,"ac" },
-            {(byte)0x02,"pumppressure" },
-            {(byte)0x03,"coldwater" },
-            {(byte)0x04,"dc" },
-            {(byte)0x05,"mbus" },
-            {(byte)0x06,"twomodel" },
-            {(byte)0x07,"ttl" },
-            {(byte)0x08,"hotwater" }
+            {0x01,"ac" },
+            {0x02,"pumppressure" },
+            {0x03,"coldwater" },
+            {0x04,"dc" },
+            {0x05,"mbus" },
+            {0x06,"twomodel" },
+            {0x07,"ttl" },
+            {0x08,"hotwater" }
         };
         public static byte? SystemTypeToHex(string systemType)
         {
@@ -234,7 +234,7 @@ namespace PrivaTor
                 return buff;
 
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return null;
             }
@@ -329,7 +329,7 @@ namespace PrivaTor
                 buff = CombineCsCommand(buffNoCs);
                 return buff;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return null;
             }
@@ -348,7 +348,7 @@ namespace PrivaTor
                 resbuff[buffNoCs.Length + 1] = tail;
                 return resbuff;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return null;
             }
@@ -387,7 +387,7 @@ namespace PrivaTor
 
                 return true;
             }
-            catch (System.Exception er)
+            catch (System.Exception)
             {
                 return false;
             }
@@ -471,7 +471,7 @@ namespace PrivaTor
                 }
                 return true;
             }
-            catch (System.Exception er)
+            catch (System.Exception)
             {
                 return false;
             }
@@ -490,7 +490,7 @@ namespace PrivaTor
                     case CMbusRegisterType.PT1:
                     case CMbusRegisterType.PT2:
                         {
-                            item = data.ToString();
+                            item = data;
                             break;
                         }
                     //baudrate
@@ -524,7 +524,7 @@ namespace PrivaTor
                 }
                 return true;
             }
-            catch (System.Exception er)
+            catch (System.Exception)
             {
                 return false;
             }

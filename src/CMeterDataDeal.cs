@@ -65,13 +65,8 @@ namespace PrivaTor
 
         public byte[] sendCommandToSerial(byte addr, byte[] buf, ref byte revLen)
         {
-            CSerial SerialPort = null;
-            SerialPort = (CSerial)this.m_CommChanel.ChlObj;
+            CSerial SerialPort = (CSerial)this.m_CommChanel.ChlObj;
             if (SerialPort == null || buf == null)
-            {
-                return null;
-            }
-            if (SerialPort == null)
             {
                 return null;
             }
@@ -135,18 +130,12 @@ namespace PrivaTor
         /// </summary>
         public byte[] sendCommandToSerialMbus(byte[] buf, byte addr, TCommandData data, ref byte revStatus)
         {
-            CSerial SerialPort = null;
-            SerialPort = (CSerial)this.m_CommChanel.ChlObj;
+            CSerial SerialPort = (CSerial)this.m_CommChanel.ChlObj;
 
 
             if (SerialPort == null || buf == null || data.RegisterCount < 1)
             {
                 revStatus = 7;
-                return null;
-            }
-            if (SerialPort == null)
-            {
-                revStatus = 4;
                 return null;
             }
 
@@ -210,13 +199,8 @@ namespace PrivaTor
 
         public byte[] sendCommandToTCP(byte addr, byte[] buf, ref byte revLen)
         {
-            CSocket socket = null;
-            socket = (CSocket)this.m_CommChanel.ChlObj;
+            CSocket socket = (CSocket)this.m_CommChanel.ChlObj;
             if (socket == null || buf == null)
-            {
-                return null;
-            }
-            if (socket == null)
             {
                 return null;
             }
@@ -253,13 +237,8 @@ namespace PrivaTor
 
         public void sendCommandToTCP_NoAck(byte addr, byte[] buf, ref byte revLen)
         {
-            CSocket socket = null;
-            socket = (CSocket)this.m_CommChanel.ChlObj;
+            CSocket socket = (CSocket)this.m_CommChanel.ChlObj;
             if (socket == null || buf == null)
-            {
-                return;
-            }
-            if (socket == null)
             {
                 return;
             }
@@ -277,16 +256,10 @@ namespace PrivaTor
         /// </summary>
         private byte[] sendCommandToSerial(byte[] buf, byte addr, TCommandData data, ref byte revStatus)
         {
-            CSerial SerialPort = null;
-            SerialPort = (CSerial)this.m_CommChanel.ChlObj;
+            CSerial SerialPort = (CSerial)this.m_CommChanel.ChlObj;
             if (SerialPort == null || buf == null || data.RegisterCount < 1)
             {
                 revStatus = 7;
-                return null;
-            }
-            if (SerialPort == null)
-            {
-                revStatus = 4;
                 return null;
             }
 
@@ -368,11 +341,6 @@ namespace PrivaTor
                 return null;
             }
             CSocket socket = (CSocket)this.m_CommChanel.ChlObj;
-            if (socket == null)
-            {
-                revStatus = 4;
-                return null;
-            }
 
             int len = 0;
             if (data.commandType == ModBusCommandType.Read)
@@ -735,8 +703,7 @@ namespace PrivaTor
 
 
                 TCommandData sendData = getMbusCommandData(ModBusCommandType.Read, DevParam);
-                string Name = DevParam.Name;
-                byte revStatus = ReadDevDataMbus_One(DevAddr, sendData, Name, ref sValue);
+                byte revStatus = ReadDevDataMbus_One(DevAddr, sendData, DevParam.Name, ref sValue);
                 if (revStatus == 1)
                 {
                     return true;
@@ -763,8 +730,8 @@ namespace PrivaTor
                 // Long-frame select request; the checksum covers bytes from the fifth one onward,
                 // after the 0x68 length 0x68 header, and the frame ends with 0x16.
                 byte[] tempBuf = new byte[8] { 0X68, 0X04, 0X04, 0X68, 0X53, DevAddr, 0XAE, 0X06 };
-                byte Checksum = Convert.ToByte(CheckSum.CalculateChecksum(4, tempBuf));
-                byte ent = (byte)'\x16';
+                byte Checksum = CheckSum.CalculateChecksum(4, tempBuf);
+                byte ent = 0x16;
                 byte[] newTempArray = new byte[tempBuf.Length + 2];
 
                 Array.Copy(tempBuf, 0, newTempArray, 0, tempBuf.Length);
@@ -811,8 +778,8 @@ namespace PrivaTor
                 // Short-frame data request; the checksum covers everything after the leading 0x10
                 // start byte, then 0x16 ends the frame.
                 byte[] tempBuf = new byte[3] { 0X10, 0X7B, DevAddr };
-                byte Checksum = Convert.ToByte(CheckSum.CalculateChecksum(1, tempBuf));
-                byte ent = (byte)'\x16';
+                byte Checksum = CheckSum.CalculateChecksum(1, tempBuf);
+                byte ent = 0x16;
                 byte[] newTempArray = new byte[tempBuf.Length + 2];
                 Array.Copy(tempBuf, 0, newTempArray, 0, tempBuf.Length);
                 //检验码
@@ -872,7 +839,7 @@ namespace PrivaTor
             if (m_CommChanel.ChlType == EChlType.SocketTCP)
                 buf = sendCommandToTCP(1, out_buf, ref rev_len);
             else
-                buf = sendCommandToSerial((byte)1, out_buf, ref rev_len);
+                buf = sendCommandToSerial(1, out_buf, ref rev_len);
 
             return buf;
         }
@@ -886,7 +853,7 @@ namespace PrivaTor
             if (m_CommChanel.ChlType == EChlType.SocketTCP)
                 buf = sendCommandToTCP(1, send_data, ref rev_len);
             else
-                buf = sendCommandToSerial((byte)1, send_data, ref rev_len);
+                buf = sendCommandToSerial(1, send_data, ref rev_len);
 
             return buf;
         }
@@ -901,7 +868,7 @@ namespace PrivaTor
             if (m_CommChanel.ChlType == EChlType.SocketTCP)
                 sendCommandToTCP_NoAck(1, send_data, ref rev_len);
             else
-                buf = sendCommandToSerial((byte)1, send_data, ref rev_len);
+                buf = sendCommandToSerial(1, send_data, ref rev_len);
 
 
         }

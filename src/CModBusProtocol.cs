@@ -509,10 +509,8 @@ namespace PrivaTor
                             // The packed-BCD bytes are printed in hex, which gives their decimal
                             // digits, as date and time with a fixed century prefix.
                             string strData = string.Format("20{0:X2}-{1:X2}-{2:X2} {3:X2}:{4:X2}:{5:X2}", buf[6], buf[5], buf[4], buf[2], buf[1], buf[0]);
-                            string strWeek = string.Format("{0}", buf[3]);
                             // Byte 3 is the weekday index passed to getWeekName.
-                            int iWeev = Convert.ToInt32(strWeek);
-                            string str = Cconfig.getWeekName(iWeev);
+                            string str = Cconfig.getWeekName(buf[3]);
                             strDataList = strData + " " + str;
                         }
                         break;
@@ -647,8 +645,7 @@ namespace PrivaTor
                 {
                     case (int)DataFormat.Float:
                         float fVal = float.Parse(strSource);
-                        byte[] floatBuf = BitConverter.GetBytes(fVal);
-                        buf = floatBuf;
+                        buf = BitConverter.GetBytes(fVal);
                         // GetBytes gives little-endian order, so the bytes are reversed to
                         // big-endian Modbus order at the end.
                         revers = true;
@@ -658,9 +655,8 @@ namespace PrivaTor
                         break;
                     case (int)DataFormat.Int16:
                         // The Int16 format is parsed as signed, as it is shown.
-                        short uVal = Convert.ToInt16(strSource);
-                        byte[] uBuf = BitConverter.GetBytes(uVal);
-                        buf = uBuf;
+                        short sVal = Convert.ToInt16(strSource);
+                        buf = BitConverter.GetBytes(sVal);
                         revers = true;
                         break;
                     case (int)DataFormat.Int32:
@@ -668,8 +664,7 @@ namespace PrivaTor
                         break;
                     case (int)DataFormat.UInt32:
                         uint ulVal = uint.Parse(strSource);
-                        byte[] ulBuf = BitConverter.GetBytes(ulVal);
-                        buf = ulBuf;
+                        buf = BitConverter.GetBytes(ulVal);
                         revers = true;
                         break;
                     case (int)DataFormat.Int64:
@@ -680,8 +675,7 @@ namespace PrivaTor
                         break;
                     case (int)DataFormat.UInt16:
                         ushort usVal = ushort.Parse(strSource);
-                        byte[] usBuf = BitConverter.GetBytes(usVal);
-                        buf = usBuf;
+                        buf = BitConverter.GetBytes(usVal);
                         revers = true;
                         break;
                     case (int)DataFormat.Date_Year_Month_Day_Week:
@@ -708,8 +702,7 @@ namespace PrivaTor
                         break;
                     case (int)DataFormat.UInt16Hex:
                         ushort HexVal = CToolunit.HexStrToInt16(strSource);
-                        byte[] HexBuf = BitConverter.GetBytes(HexVal);
-                        buf = HexBuf;
+                        buf = BitConverter.GetBytes(HexVal);
                         revers = true;
                         break;
                     case (int)DataFormat.HandPower:
@@ -729,7 +722,7 @@ namespace PrivaTor
                         string strHex = strSource.Replace(",", "");
                         #region
                         int j, k, i;
-                        int ibuflen = (int)(strHex.Length / 2);
+                        int ibuflen = strHex.Length / 2;
                         char[] cdata = new char[2];
                         j = 0;
                         k = 0;

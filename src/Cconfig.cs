@@ -130,7 +130,7 @@ namespace PrivaTor
                 {
                     string strData = null;
                     char[] aData = new char[100];
-                    int m = 0, j = 0;
+                    int j = 0;
 
                     // Only the text before the first comma is kept as the name; an entry without a
                     // comma adds nothing but the scan still moves on.
@@ -145,7 +145,7 @@ namespace PrivaTor
                             // The buffer is always 100 chars, so the string keeps trailing '\0'
                             // characters after the name.
                             strData = new string(aData);
-                            gs_MeterParam.ParaName[(int)gs_MeterParam.ParaNum] = strData;
+                            gs_MeterParam.ParaName[gs_MeterParam.ParaNum] = strData;
                             gs_MeterParam.ParaNum++;
                             j++;
                             break;
@@ -178,7 +178,7 @@ namespace PrivaTor
             {
                 string strData = null;
                 char[] aData = new char[100];
-                int m = 0, j,k;
+                int j,k;
                 int index_str;
 
                 index_str = 0;
@@ -435,7 +435,7 @@ namespace PrivaTor
                                 // Option name is the text before the first comma; the value runs
                                 // from there to ';' and must parse as a ushort.
                                 strData1 = new string(aData1);
-                                gs_MeterParam.OptionName[(int)gs_MeterParam.OptionNum] = strData1.TrimEnd('\0');
+                                gs_MeterParam.OptionName[gs_MeterParam.OptionNum] = strData1.TrimEnd('\0');
                                 index_str1++;
                                 break;
                             }
@@ -452,7 +452,7 @@ namespace PrivaTor
                             else
                             {
                                 strData1 = new string(aData1);
-                                gs_MeterParam.OptionValue[(int)gs_MeterParam.OptionNum] = System.Convert.ToUInt16(strData1);
+                                gs_MeterParam.OptionValue[gs_MeterParam.OptionNum] = System.Convert.ToUInt16(strData1);
                                 // The count only grows when a ';' is found.
                                 gs_MeterParam.OptionNum++;
                                 break;
@@ -509,7 +509,7 @@ namespace PrivaTor
                 string s = string.Format("L{0:0000}", idx);
                 // Any failure while loading the resource yields an empty string instead of an
                 // exception.
-                return (string)m_resourceManager.GetString(s);
+                return m_resourceManager.GetString(s);
             }
             catch (System.Exception)
             {
@@ -864,7 +864,7 @@ namespace PrivaTor
             // to the caller.
             devParam.FirstAddr = gs_MeterParam.FirstAddress.Replace("0x", "");
             devParam.minRange = gs_MeterParam.MinValue;
-            devParam.maxRange = System.Convert.ToUInt32(gs_MeterParam.MaxValue);
+            devParam.maxRange = gs_MeterParam.MaxValue;
             devParam.Name = gs_MeterParam.TitleName;
             devParam.sUnits = gs_MeterParam.UnitName;
             // RWType 1 is read-only, 2 is write-only, any other value allows both.
@@ -1060,9 +1060,9 @@ namespace PrivaTor
                 // before anything is sent.
                 if( 1==type)
                 {
-                    writeData[3] = (byte )0x18;
+                    writeData[3] = 0x18;
                 }else if( 2==type){
-                    writeData[3] = (byte )0x0E;
+                    writeData[3] = 0x0E;
                 }else{
                     return false;
                 }
@@ -1094,11 +1094,11 @@ namespace PrivaTor
                 writeData[8] = 0x00;
                 if (1 == type)
                 {
-                    writeData[9] = (byte)0x18;
+                    writeData[9] = 0x18;
                 }
                 else if (2 == type)
                 {
-                    writeData[9] = (byte)0x0E;
+                    writeData[9] = 0x0E;
                 }
                 else
                 {
@@ -1136,7 +1136,6 @@ namespace PrivaTor
             byte[] PWD;
             CMeterDataDeal MeterDeal = CMeterDataDeal.getClass();
             byte retLen = 4;
-            byte[] commArray;
             byte[] writeData = new byte[4];
 
             #endregion

@@ -74,9 +74,7 @@ namespace PrivaTor
                 // A null buffer means the parameter's Format could not encode the picked time, and
                 // nothing is sent.
                 string sValue = dpkTime.Value.ToString(Cconfig.C_DATETIME_FORMAT);
-                byte[] bytBuf = CModBusProtocol.getDataFormatBuf(m_DevParam.Format, sValue);
-                if (bytBuf == null) return null;            
-            return bytBuf;
+                return CModBusProtocol.getDataFormatBuf(m_DevParam.Format, sValue);
         }
 
         private bool SaveParam()

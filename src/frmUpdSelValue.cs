@@ -121,13 +121,12 @@ namespace PrivaTor
                 bool isReaded;
                 // For this name and model, a fixed command with a Modbus CRC is sent first; its
                 // reply is not checked and the read continues.
-                if (m_DevParam.Name.ToString().Trim().IndexOf("013?") > -1 && frmMain.getClass().SelectedModel == "慈溪")
+                if (m_DevParam.Name.Trim().IndexOf("013?") > -1 && frmMain.getClass().SelectedModel == "慈溪")
                 {
-                    byte[] buf = null;
                     byte[] TxBuf = new byte[] { btAdd, 0xaa, 0xdd, 0x20, 0xb1, 0x25, 0xa6 , 0x55, 0x55 };
                     byte revLen = 0;
                     TxBuf = Crc16.getCrc16_modbus_Buf(TxBuf, (uint)TxBuf.Length);
-                    buf = CMeterDataDeal.getClass().SendCommand(btAdd, TxBuf, ref revLen);
+                    CMeterDataDeal.getClass().SendCommand(btAdd, TxBuf, ref revLen);
                 }
                 if (m_MeterDataDeal.m_CommChanel.ChlType == EChlType.Mbus)
                 {
@@ -235,7 +234,7 @@ namespace PrivaTor
            {
                // The list index is used as the OptionValue index, so both must be in the same
                // order.
-               float f =Convert.ToSingle(Cconfig.gs_MeterParam.OptionValue[cmbSelValue.SelectedIndex]);
+               float f =Cconfig.gs_MeterParam.OptionValue[cmbSelValue.SelectedIndex];
                buftmp = System.BitConverter.GetBytes(f);
                bytBuf = new byte[4];
                for (byte i = 0; i < 4; i++)
@@ -245,7 +244,7 @@ namespace PrivaTor
            }
           else if (Cconfig.gs_MeterParam.DataType == 2)
            {
-               uint f = Convert.ToUInt32(Cconfig.gs_MeterParam.OptionValue[cmbSelValue.SelectedIndex]);
+               uint f = Cconfig.gs_MeterParam.OptionValue[cmbSelValue.SelectedIndex];
                buftmp = System.BitConverter.GetBytes(f);
                bytBuf = new byte[4];
                for (byte i = 0; i < 4; i++)
@@ -255,7 +254,7 @@ namespace PrivaTor
            }
            else if (Cconfig.gs_MeterParam.DataType == 1)
            {
-               UInt16 f = Convert.ToUInt16(Cconfig.gs_MeterParam.OptionValue[cmbSelValue.SelectedIndex]);
+               UInt16 f = Cconfig.gs_MeterParam.OptionValue[cmbSelValue.SelectedIndex];
                buftmp = System.BitConverter.GetBytes(f);
                bytBuf = new byte[2];
                for (byte i = 0; i < 2; i++)
@@ -265,7 +264,7 @@ namespace PrivaTor
            }
            else if(Cconfig.gs_MeterParam.DataType == 3)
            {
-               UInt16 f = Convert.ToUInt16(Cconfig.gs_MeterParam.OptionValue[cmbSelValue.SelectedIndex]);
+               UInt16 f = Cconfig.gs_MeterParam.OptionValue[cmbSelValue.SelectedIndex];
                buftmp = System.BitConverter.GetBytes(f);
                bytBuf = new byte[2];
                for (byte i = 0; i < 2; i++)
@@ -278,7 +277,6 @@ namespace PrivaTor
            {
                bytBuf = new byte[4];
            }
-           if (bytBuf == null) return null;
             return bytBuf;
             
         }
@@ -290,13 +288,12 @@ namespace PrivaTor
                 byte btAdd = frmMain.getClass().getDevAddr();
                 byte[] DataBuf;
               bool isOk;
-                if (m_DevParam.Name.ToString().Trim().IndexOf("013?") > -1 && frmMain.getClass().SelectedModel == "慈溪")
+                if (m_DevParam.Name.Trim().IndexOf("013?") > -1 && frmMain.getClass().SelectedModel == "慈溪")
                 {
-                    byte[] buf = null;
                     byte[] TxBuf = new byte[] { btAdd, 0xaa, 0xdd, 0x20, 0xb1, 0x25, 0xa6, 0x55, 0x55 };
                     byte revLen = 0;
                     TxBuf = Crc16.getCrc16_modbus_Buf(TxBuf, (uint)TxBuf.Length);
-                    buf = CMeterDataDeal.getClass().SendCommand(btAdd, TxBuf, ref revLen);
+                    CMeterDataDeal.getClass().SendCommand(btAdd, TxBuf, ref revLen);
                 }
                  // This runs on M-Bus as well, so a null result stops the write there even though
                  // the buffer is replaced below.

@@ -53,8 +53,8 @@ namespace PrivaTor
             // The unit label sits 120 pixels right of the value box, which is 111 wide.
             pp.X = edtValue.Location.X + 120;
             lbUnit.Location = pp;
-            edtValue.Minimum = (decimal)DevParam.minRange;
-            edtValue.Maximum = (decimal)DevParam.maxRange;
+            edtValue.Minimum = DevParam.minRange;
+            edtValue.Maximum = DevParam.maxRange;
             // This writes the spin box's edit text directly, so the display can hold text such as
             // a padded year that Value alone would not show.
             edtValue.Controls[1].Text = "";
@@ -95,16 +95,15 @@ namespace PrivaTor
 
                 // This preparatory command runs only when the name holds the configured text and
                 // the selected model matches. The write path repeats the same test.
-                if (currDevParam.Name.ToString().Trim().IndexOf(Cconfig.getStrText_1(30001)) > -1
+                if (currDevParam.Name.Trim().IndexOf(Cconfig.getStrText_1(30001)) > -1
                     && frmMain.getClass().SelectedModel == Cconfig.getStrText_1(30002))
                 {
-                    byte[] recAllbytes = null;
                     byte[] buff = { addr, 0xAA, 0xDD, 0x20, 0xB1, 0x25, 0xA6, 0x55, 0x55 };
                     byte valueLen = 0;
                     // The CRC is appended to the command before sending. The reply is not
                     // examined, and the read or write goes on whatever it returns.
                     buff = Crc16.getCrc16_modbus_Buf(buff, (uint)buff.Length);
-                    recAllbytes = CMeterDataDeal.getClass().SendCommand(addr, buff, ref valueLen);
+                    CMeterDataDeal.getClass().SendCommand(addr, buff, ref valueLen);
                 }
                 if (m_MeterDataDeal.m_CommChanel.ChlType == EChlType.Mbus)
                 {
@@ -275,11 +274,7 @@ namespace PrivaTor
         {
             string val = currDevParam.Format == (int)EFormat.FM_HEX ? ((uint)edtValue.Value).ToString("X") : edtValue.Value.ToString();
 
-            byte[] bAryParam = CModBusProtocol.getDataFormatBuf(currDevParam.Format, val);
-            if (bAryParam == null)
-                return null;
-            else
-                return bAryParam;
+            return CModBusProtocol.getDataFormatBuf(currDevParam.Format, val);
         }
         private void btnSave_Click(object sender, EventArgs e)
         {
@@ -313,14 +308,13 @@ namespace PrivaTor
                         }
                     }
                     //编码序列号提前
-                    if (currDevParam.Name.ToString().Trim().IndexOf(Cconfig.getStrText_1(30001)) > -1
+                    if (currDevParam.Name.Trim().IndexOf(Cconfig.getStrText_1(30001)) > -1
                         && frmMain.getClass().SelectedModel == Cconfig.getStrText_1(30002))
                     {
-                        byte[] recAllbytes = null;
                         byte[] buff = { addr, 0xAA, 0xDD, 0x20, 0xB1, 0x25, 0xA6, 0x55, 0x55 };
                         byte valueLen = 0;
                         buff = Crc16.getCrc16_modbus_Buf(buff, (uint)buff.Length);
-                        recAllbytes = CMeterDataDeal.getClass().SendCommand(addr, buff, ref valueLen);
+                        CMeterDataDeal.getClass().SendCommand(addr, buff, ref valueLen);
                     }
 
                 }
@@ -333,8 +327,7 @@ namespace PrivaTor
                 {
                     string setName = currDevParam.Name;
                     string sval = edtValue.Value.ToString();
-                    byte[] buf2 = CMbusConverter.SetNameConverToSetItemByte(setName, sval);
-                    buf = buf2;
+                    buf = CMbusConverter.SetNameConverToSetItemByte(setName, sval);
                     byte[] buff = CMbusConverter.SetNameConverToSendByte(currDevParam.Name, addr, buf);
                     bool bok = m_MeterDataDeal.SetMbusMeterParam_ini(addr, currDevParam, buff);
                     if (bok == true)
