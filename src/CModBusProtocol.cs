@@ -39,7 +39,7 @@ namespace PrivaTor
                     {
                         // The last two bytes of the RTU struct are reserved for the CRC, so the
                         // checksum covers everything before them.
-                        uint Length = (uint)(DataBuf.Length - 2);
+                        uint Length = (uint)(DataBuf.Length - Cconfig.C_MODBUS_CRC16_LEN);
                         uint CRCVal = Crc16.crc16_modbus(DataBuf, Length);
                         // The CRC goes out low byte first, unlike the big-endian register fields
                         // above.
@@ -110,7 +110,7 @@ namespace PrivaTor
                     int modBusDataLen = Marshal.SizeOf(modBusData);
                     // Frame size is header + 1 byte count + payload + 2 CRC bytes; e.g. a 4-byte
                     // payload with a 6-byte header gives 13.
-                    int length = modBusDataLen + 1 + DataBuf.Length + 2;
+                    int length = modBusDataLen + 1 + DataBuf.Length + Cconfig.C_MODBUS_CRC16_LEN;
                     byte[] structBuf = new byte[length];
                     Buf = CToolunit.StructToBytes(modBusData, structBuf);
                     if (Buf.Length == length)
@@ -121,7 +121,7 @@ namespace PrivaTor
 
                         // The CRC is computed only after the count and payload are in place, so it
                         // must stay the last step.
-                        uint Length = (uint)(Buf.Length - 2);
+                        uint Length = (uint)(Buf.Length - Cconfig.C_MODBUS_CRC16_LEN);
                         uint CRCVal = Crc16.crc16_modbus(Buf, Length);
                         Buf[Length] = Convert.ToByte(CRCVal & 0xFF);
                         Buf[Length + 1] = Convert.ToByte((CRCVal >> 8) & 0xFF);
@@ -202,14 +202,14 @@ namespace PrivaTor
                     int modBusDataLen = Marshal.SizeOf(modBusData);
                     // The frame is header + payload + 2 CRC bytes; the struct here has no count
                     // fields.
-                    int length = modBusDataLen + DataBuf.Length + 2;
+                    int length = modBusDataLen + DataBuf.Length + Cconfig.C_MODBUS_CRC16_LEN;
                     byte[] structBuf = new byte[length];
                     Buf = CToolunit.StructToBytes(modBusData, structBuf);
                     if (Buf.Length == length)
                     {
                         Array.Copy(DataBuf, 0, Buf, modBusDataLen, DataBuf.Length);
 
-                        uint Length = (uint)(Buf.Length - 2);
+                        uint Length = (uint)(Buf.Length - Cconfig.C_MODBUS_CRC16_LEN);
                         uint CRCVal = Crc16.crc16_modbus(Buf, Length);
                         Buf[Length] = Convert.ToByte(CRCVal & 0xFF);
                         Buf[Length + 1] = Convert.ToByte((CRCVal >> 8) & 0xFF);
@@ -333,7 +333,7 @@ namespace PrivaTor
                         return false;
                     // The function code and byte count are read at the same offsets as in RTU,
                     // counted from the unit id that follows the 6-byte prefix.
-                    startIndex = 6;
+                    startIndex = Cconfig.C_MODBUS_TCP_HEAD_LEN;
                 }
                 if (data.ModBusFun == 0x01 || data.ModBusFun == 0x02)
                     ExpReceiveLen--;
@@ -355,7 +355,7 @@ namespace PrivaTor
                 {
                     // The CRC is recomputed over all but the last two bytes and compared low byte
                     // first.
-                    uint CRCVal = Crc16.crc16_modbus(buf, (uint)(len - 2));
+                    uint CRCVal = Crc16.crc16_modbus(buf, (uint)(len - Cconfig.C_MODBUS_CRC16_LEN));
                     Byte CRCLow = Convert.ToByte(CRCVal & 0xFF);
                     Byte CRCHigh = Convert.ToByte((CRCVal >> 8) & 0xFF);
                     if (buf[len - 2] != CRCLow || buf[len - 1] != CRCHigh)
@@ -402,7 +402,7 @@ namespace PrivaTor
                     ushort ProtocolId = (ushort)((buf[2] << 8) | buf[3]);
                     if (ProtocolId != Cconfig.C_PROTOCOL_ID_MODBUS)
                         return false;
-                    startIndex = 6;
+                    startIndex = Cconfig.C_MODBUS_TCP_HEAD_LEN;
                 }
                 if (data.ModBusFun == 0x05)
                     ExpReceiveLen--;
@@ -410,7 +410,7 @@ namespace PrivaTor
                     return false;
                 if (data.ModBusType == Cconfig.C_MOBUS_TYPE_RTU)
                 {
-                    uint CRCVal = Crc16.crc16_modbus(buf, (uint)(len - 2));
+                    uint CRCVal = Crc16.crc16_modbus(buf, (uint)(len - Cconfig.C_MODBUS_CRC16_LEN));
                     Byte CRCLow = Convert.ToByte(CRCVal & 0xFF);
                     Byte CRCHigh = Convert.ToByte((CRCVal >> 8) & 0xFF);
                     if (buf[len - 2] != CRCLow || buf[len - 1] != CRCHigh)

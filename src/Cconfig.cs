@@ -886,38 +886,38 @@ namespace PrivaTor
             switch (gs_MeterParam.DataType)
             {
                 case 0:
-                    devParam.Format = 0;
+                    devParam.Format = (int)DataFormat.Float;
                     break;
                 case 1:
-                    devParam.Format = 11;
+                    devParam.Format = (int)DataFormat.HexString;
                     break;
                 case 2:
-                    devParam.Format = 4;
+                    devParam.Format = (int)DataFormat.UInt32;
                     break;
                 case 3:
-                    devParam.Format = 2;
+                    devParam.Format = (int)DataFormat.Int16;
                     break;
                 case 4:
-                    devParam.Format = 8;
+                    devParam.Format = (int)DataFormat.Date_Year_Month_Day_Week;
                     break;
                 case 5:
                     // DataType 5 gives Format 15 for 24 bytes and 10 for any other length.
                     if( devParam.Bytes ==24)
-                        devParam.Format = 15;
+                        devParam.Format = (int)DataFormat.LedSet;
                     else
-                        devParam.Format = 10;
+                        devParam.Format = (int)DataFormat.MeterStatus;
                     break;
                 case 6:
-                    devParam.Format = 16;
+                    devParam.Format = (int)DataFormat.Float_FaultData;
                     break;
                 case 7:
-                    devParam.Format = 14;
+                    devParam.Format = (int)DataFormat.CurAngleWithStaute;
                     break;
                 case 8:
-                    devParam.Format = 13;
+                    devParam.Format = (int)DataFormat.DlagOperate;
                     break;
                 default:
-                    devParam.Format = 0;
+                    devParam.Format = (int)DataFormat.Float;
                     break;
             }
             // SetType 1 builds a selection list from the options; for other types SelList is left

@@ -167,23 +167,23 @@ namespace PrivaTor
                     // the option whose value is 0. Out-of-range values throw and are caught below.
                     switch (m_DevParam.Format)
                     {
-                        case 0:
+                        case (int)DataFormat.Float:
                             float f = float.Parse(sOutValue);
                             ucValue = Convert.ToUInt16(f);
                             break;                
-                        case 2:               
+                        case (int)DataFormat.Int16:               
                             ucValue = Convert.ToUInt16(sOutValue.Replace("H", ""), 10);
                             break;
-                        case 4:
+                        case (int)DataFormat.UInt32:
                             uint u = uint.Parse(sOutValue);
                             ucValue = Convert.ToUInt16(u);
                             break;
-                        case 11:
+                        case (int)DataFormat.HexString:
                             ucValue = Convert.ToUInt16(sOutValue.Replace("H", "").Replace(" ", ""), 16);
                             break;
-                        case 1:
+                        case (int)DataFormat.Double:
                             break;
-                        case 3:
+                        case (int)DataFormat.Int32:
                             break;
                         default:
                             break;
